@@ -1,16 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Eto;
 using Grasshopper;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Attributes;
-using Grasshopper.Kernel.Data;
-using Grasshopper.Kernel.Types;
 using GUI;
-using Radiance.Core;
-using Radiance.Core.Actions;
-using Rhino.Render.ChangeQueue;
 using static Grasshopper.Kernel.GH_Param;
 
 namespace OutdoorPlus
