@@ -22,7 +22,8 @@ static class Program
             return 2;
         }
         Console.WriteLine($"{component.Name} ({component.NickName}), tab {component.Category}, panel {component.SubCategory}");
-        Console.WriteLine($"Exposure {component.Exposure}, icon {component.Icon_24x24.Width}x{component.Icon_24x24.Height}");
+        var icon = component.Icon_24x24;
+        Console.WriteLine($"Exposure {component.Exposure}, icon {icon.Width}x{icon.Height}");
 
         foreach (var argument in args.Skip(1))
         {
