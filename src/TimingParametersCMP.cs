@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Grasshopper.Kernel;
 using static Grasshopper.Kernel.GH_Param;
@@ -240,12 +241,12 @@ namespace OutdoorPlus
                 {
                     // Sky cover is scaled by 1/10 before it is written. Temperature is converted
                     // from °C to K, so 20 becomes 293.15.
-                    cloudList.Add(Convert.ToString(weather.TotalSkyCover[startIndex + i] / 10));
-                    // Values are formatted with Convert.ToString, which uses the current culture.
-                    tambientList.Add(Convert.ToString(weather.DryBulbTemp[startIndex + i] + 273.15));
-                    wambientList.Add(Convert.ToString(weather.AbsoluteHumidity[startIndex + i])); // Can only use absolute humidity, since UMF is not compressible.
-                    idnList.Add(Convert.ToString(weather.DirectNormalRadiation[startIndex + i]));
-                    idfList.Add(Convert.ToString(weather.DiffuseHorizontalRadiation[startIndex + i]));
+                    cloudList.Add(Convert.ToString(weather.TotalSkyCover[startIndex + i] / 10, CultureInfo.InvariantCulture));
+                    // Values are formatted with the invariant culture, so the decimal mark is always a point.
+                    tambientList.Add(Convert.ToString(weather.DryBulbTemp[startIndex + i] + 273.15, CultureInfo.InvariantCulture));
+                    wambientList.Add(Convert.ToString(weather.AbsoluteHumidity[startIndex + i], CultureInfo.InvariantCulture)); // Can only use absolute humidity, since UMF is not compressible.
+                    idnList.Add(Convert.ToString(weather.DirectNormalRadiation[startIndex + i], CultureInfo.InvariantCulture));
+                    idfList.Add(Convert.ToString(weather.DiffuseHorizontalRadiation[startIndex + i], CultureInfo.InvariantCulture));
 
                     // Solar elevation and azimuth in degrees are converted to a unit vector. For
                     // example, an elevation of 30 and an azimuth of 90 give approximately (0 0.866
@@ -255,7 +256,7 @@ namespace OutdoorPlus
                     var x = Math.Cos(alt) * Math.Cos(azi);
                     var y = Math.Cos(alt) * Math.Sin(azi);
                     var z = Math.Sin(alt); // In rhino axis
-                    sunVList.Add($"({x} {y} {z})");
+                    sunVList.Add(FormattableString.Invariant($"({x} {y} {z})"));
                 }
 
                 // tList and the weather lists all hold exactly duration items, so index i matches

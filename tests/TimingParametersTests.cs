@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Grasshopper.Kernel;
 using MetaFOAM;
 using Xunit;
 
@@ -50,7 +51,12 @@ namespace OutdoorPlus.Tests
         [Fact]
         public void WithWeatherWritesTheHourlySeriesOfTheResolvedHours()
         {
-            var component = Host.Solve(new TimingParametersCMP(), ("Weather", EpwPath), ("HOY", "4116"), ("Hours", "2"));
+            // Under a culture whose decimal mark is a comma, the series still use a point.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            GH_Component component;
+            try { component = Host.Solve(new TimingParametersCMP(), ("Weather", EpwPath), ("HOY", "4116"), ("Hours", "2")); }
+            finally { CultureInfo.CurrentCulture = culture; }
 
             Assert.Equal(new object[] { 25.0, 26.0 }, Host.Output(component, "Tair"));
             Assert.Equal(new object[] { 51.0, 50.0 }, Host.Output(component, "RH"));
