@@ -120,14 +120,14 @@ namespace OutdoorPlus
 
             // Weather is resolved only when something non-null is connected. Without weather, only
             // endTime is produced and outputs 2 and 3 are left empty.
-            bool weatherGuide = DA.GetData(0, ref weatherTmp) && weatherTmp != null;
+            bool weatherGiven = DA.GetData(0, ref weatherTmp) && weatherTmp != null;
             DA.GetData(1, ref startDay);
             DA.GetData(2, ref startTime);
             DA.GetData(3, ref duration);
             bool hourOfYearGiven = DA.GetData(4, ref hourOfYear);
 
             MetaFOAM.Weather? weather = null;
-            if (weatherGuide)
+            if (weatherGiven)
             {
                 // A weather value that cannot be resolved stops the solve with an error, and no
                 // outputs are set.
