@@ -111,7 +111,7 @@ namespace OutdoorPlus
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             int startDay = 0;
-            int startTime = 0;
+            int startHour = 0;
             int duration = 24;
             // hourOfYear is used only when input 4 actually supplies it, tracked by
             // hourOfYearGiven. The initial value 1 is never used as an override.
@@ -122,7 +122,7 @@ namespace OutdoorPlus
             // endTime is produced and outputs 2 and 3 are left empty.
             bool weatherGiven = DA.GetData(0, ref weatherTmp) && weatherTmp != null;
             DA.GetData(1, ref startDay);
-            DA.GetData(2, ref startTime);
+            DA.GetData(2, ref startHour);
             DA.GetData(3, ref duration);
             bool hourOfYearGiven = DA.GetData(4, ref hourOfYear);
 
@@ -143,7 +143,7 @@ namespace OutdoorPlus
             {
                 // Range errors from ResolveStartIndex become a component error message instead of
                 // an exception.
-                startIndex = ResolveStartIndex(startDay, startTime, duration, hourOfYearGiven ? (int?)hourOfYear : null);
+                startIndex = ResolveStartIndex(startDay, startHour, duration, hourOfYearGiven ? (int?)hourOfYear : null);
             }
             catch (Exception ex)
             {
@@ -210,11 +210,11 @@ namespace OutdoorPlus
         /// <summary>
         /// Core logic: Build Setting from Weather object.
         /// </summary>
-        public static MetaFOAM.Setting BuildSetting(MetaFOAM.Weather weather, int startDay, int startTime, int duration, double deltaT = 3600)
+        public static MetaFOAM.Setting BuildSetting(MetaFOAM.Weather weather, int startDay, int startHour, int duration, double deltaT = 3600)
         {
-            // Calls the resolver without an HOY, so startDay and startTime must already be in
+            // Calls the resolver without an HOY, so startDay and startHour must already be in
             // range. Out-of-range values throw here.
-            int startIndex = ResolveStartIndex(startDay, startTime, duration);
+            int startIndex = ResolveStartIndex(startDay, startHour, duration);
             // endTime is duration * deltaT. For example, 24 hours * 3600 gives 86400.
             var entries = new List<MetaFOAM.Entry>
             {
