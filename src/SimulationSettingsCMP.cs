@@ -213,22 +213,22 @@ namespace OutdoorPlus
 
             // A null value means the input was not supplied, so BuildSetting writes no entry for
             // it and the solver keeps its own value. A supplied zero is still written.
-            int? writeInterval = DA.GetData(0, ref writeIntervalTmp) ? (int?)writeIntervalTmp : null;
+            int? writeInterval = DA.GetData(0, ref writeIntervalTmp) ? writeIntervalTmp : null;
             int? writeFormatNumber = writeFormatTmp;
             // If the CPU input fails to read, cpuCount is null, not 1, so no numberOfSubdomains
             // entry is written at all.
-            int? cpuCount = DA.GetData(2, ref cpus) ? (int?)cpus : null;
-            double? initialSolidTimestepFactorNum = DA.GetData(3, ref initialSolidTimestepFactor) ? (double?)initialSolidTimestepFactor : null;
-            double? minDeltaTNum = DA.GetData(4, ref minDeltaT) ? (double?)minDeltaT : null;
-            double? maxDeltaTNum = DA.GetData(5, ref maxDeltaT) ? (double?)maxDeltaT : null;
-            double? minFluidIterationNum = DA.GetData(6, ref minFluidIteration) ? (double?)minFluidIteration : null;
-            double? maxFluidIterationNum = DA.GetData(7, ref maxFluidIteration) ? (double?)maxFluidIteration : null;
+            int? cpuCount = DA.GetData(2, ref cpus) ? cpus : null;
+            double? initialSolidTimestepFactorNum = DA.GetData(3, ref initialSolidTimestepFactor) ? initialSolidTimestepFactor : null;
+            double? minDeltaTNum = DA.GetData(4, ref minDeltaT) ? minDeltaT : null;
+            double? maxDeltaTNum = DA.GetData(5, ref maxDeltaT) ? maxDeltaT : null;
+            double? minFluidIterationNum = DA.GetData(6, ref minFluidIteration) ? minFluidIteration : null;
+            double? maxFluidIterationNum = DA.GetData(7, ref maxFluidIteration) ? maxFluidIteration : null;
             // pcEqnForm is passed through as the raw dropdown label with no mapping. BuildSetting
             // skips it when it is null or empty.
             string? pcEqnFormNum = DA.GetData(8, ref pcEqnForm) ? pcEqnForm : null;
-            double? dampingThicknessNum = DA.GetData(9, ref dampingThickness) ? (double?)dampingThickness : null;
-            double? alphaCoeffUNum = DA.GetData(10, ref alphaCoeffU) ? (double?)alphaCoeffU : null;
-            double? alphaCoeffTNum = DA.GetData(11, ref alphaCoeffT) ? (double?)alphaCoeffT : null;
+            double? dampingThicknessNum = DA.GetData(9, ref dampingThickness) ? dampingThickness : null;
+            double? alphaCoeffUNum = DA.GetData(10, ref alphaCoeffU) ? alphaCoeffU : null;
+            double? alphaCoeffTNum = DA.GetData(11, ref alphaCoeffT) ? alphaCoeffT : null;
 
             // The argument order must match BuildSetting's parameter list exactly. Several
             // neighbouring parameters share the type double?, so a swap would still compile.

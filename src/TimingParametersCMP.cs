@@ -143,7 +143,7 @@ namespace OutdoorPlus
             {
                 // Range errors from ResolveStartIndex become a component error message instead of
                 // an exception.
-                startIndex = ResolveStartIndex(startDay, startHour, duration, hourOfYearGiven ? (int?)hourOfYear : null);
+                startIndex = ResolveStartIndex(startDay, startHour, duration, hourOfYearGiven ? hourOfYear : null);
             }
             catch (Exception ex)
             {
