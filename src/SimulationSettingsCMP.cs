@@ -198,23 +198,21 @@ namespace OutdoorPlus
 
             // The dropdown yields a label. It is turned back into the 0/1/2 code that BuildSetting
             // expects, and any unknown label falls back to 0 (ascii).
-            int? writeFormatTmp = null;
+            int? writeFormatNumber = null;
             if (DA.GetData(1, ref writeFormat))
             {
-                var numericWriteFormat = (writeFormat) switch
+                writeFormatNumber = writeFormat switch
                 {
                     "ascii" => 0,
                     "binary" => 1,
                     "compressed" => 2,
                     _ => 0,
                 };
-                writeFormatTmp = numericWriteFormat;
             }
 
             // A null value means the input was not supplied, so BuildSetting writes no entry for
             // it and the solver keeps its own value. A supplied zero is still written.
             int? writeInterval = DA.GetData(0, ref writeIntervalTmp) ? writeIntervalTmp : null;
-            int? writeFormatNumber = writeFormatTmp;
             // If the CPU input fails to read, cpuCount is null, not 1, so no numberOfSubdomains
             // entry is written at all.
             int? cpuCount = DA.GetData(2, ref cpus) ? cpus : null;
