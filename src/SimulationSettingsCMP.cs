@@ -58,13 +58,13 @@ namespace OutdoorPlus
                 customIconName: null,
                 disableDropdown: false,
                 onChange: null,
-                optionIconMap: new Func<string, string>(s => s switch
+                optionIconMap: s => s switch
                 {
                     "ascii" => "📄 ascii",
                     "binary" => "🔢 binary",
                     "compressed" => "🗜️ compressed",
                     _ => s
-                }),
+                },
                 readOnly: false,
                 isMilestone: false,
                 access: GH_ParamAccess.item,
@@ -130,12 +130,12 @@ namespace OutdoorPlus
                 customIconName: null,
                 disableDropdown: false,
                 onChange: null,
-                optionIconMap: new Func<string, string>(s => s switch
+                optionIconMap: s => s switch
                 {
                     "pc-based" => "📐 pc-based",
                     "mixed" => "⚖️ mixed",
                     _ => s
-                }),
+                },
                 readOnly: false,
                 isMilestone: false,
                 access: GH_ParamAccess.item,
